@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using ＱCＷApp.Laser_Class;
 using System.Threading;
-using ＱCＷApp.AppStyle;
 using System.Windows.Controls;
 using ＱCＷApp.UserApp;
 using System.Windows.Media;
