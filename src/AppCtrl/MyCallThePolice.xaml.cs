@@ -32,8 +32,8 @@ namespace ＱCＷApp.AppCtrl
         }
 
         /// <summary>
-        /// Polls the three status registers once, in order; laser must be set before any of them
-        /// runs.
+        /// Polls the three status registers once, in order, then shows the connection on the COM
+        /// lamp; laser must be set before any of them runs.
         /// </summary>
         public void Init(Laser mylaser)
         {
@@ -41,6 +41,7 @@ namespace ＱCＷApp.AppCtrl
             Call();
             Call_two();
             Call_MCU();
+            Update_COM();
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

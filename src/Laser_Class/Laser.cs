@@ -601,9 +601,9 @@ namespace ＱCＷApp.Laser_Class
         {
             try
             {
-                sp.Close();
                 sp.DiscardInBuffer();//清空发送缓冲区
                 sp.DiscardOutBuffer();
+                sp.Close();
                 Connected = false;
             }
             catch (Exception error)

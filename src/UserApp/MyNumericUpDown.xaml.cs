@@ -39,6 +39,8 @@ namespace ＱCＷApp.UserApp
         public MyNumericUpDown()
         {
             this.InitializeComponent();
+            image_Up.Source = img_Up_Normal;
+            image_Down.Source = img_Down_Normal;
             ShowToolTip();
         }
         #region 类属性
