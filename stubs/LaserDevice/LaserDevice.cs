@@ -81,25 +81,24 @@ namespace Stubs
             if (frame.Length < 4 || frame[0] != 0x5A || frame[1] != 0xA5) return null;
             try
             {
-                int command = Word(frame, 1);
-                if (command == 0x0001 || command == 0x0002)
+                int address;
+                switch (Word(frame, 1))
                 {
-                    int count = Word(frame, 2), address = Word(frame, 3);
-                    if (command == 0x0002)
-                    {
+                    case 0x0001:
+                        address = Word(frame, 3);
+                        Store(frame, 4, Word(frame, 2), address);
+                        return Reply(new List<int> { 0x0007, 0x0000, address });
+                    case 0x0002:
+                        int count = Word(frame, 2);
+                        address = Word(frame, 3);
                         var words = new List<int> { 0x0002, count, address };
                         for (int i = 0; i < count; i++) words.Add(Registers[(address + i) & 0xFFFF]);
                         return Reply(words);
-                    }
-                    Store(frame, 4, count, address);
-                    return Reply(new List<int> { 0x0007, 0x0000, address });
-                }
-                if (command == 0x0003)
-                {
-                    // A waveform preset: its index, then the rate and ten time/power pairs.
-                    int address = WAVE_BASE_ADDR + Word(frame, 2) * MCU_WAVE_LEN;
-                    Store(frame, 3, MCU_WAVE_LEN, address);
-                    return Reply(new List<int> { 0x0007, 0x0000, address });
+                    case 0x0003:
+                        // A waveform preset: its index, then the rate and ten time/power pairs.
+                        address = WAVE_BASE_ADDR + Word(frame, 2) * MCU_WAVE_LEN;
+                        Store(frame, 3, MCU_WAVE_LEN, address);
+                        return Reply(new List<int> { 0x0007, 0x0000, address });
                 }
             }
             catch (IndexOutOfRangeException)
