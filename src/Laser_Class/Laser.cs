@@ -535,7 +535,13 @@ namespace ＱCＷApp.Laser_Class
         /// <returns></returns>
         public bool Open(string portName)
         {
-            // Set first, so that every early return leaves the failure text in place.
+            // An instance that is already connected will not reopen, and its port stays open.
+            if (Connected)
+            {
+                MessageBox.Show("请重启软件", "温馨提示！！！");
+                return false;
+            }
+            // Set next, so that every later early return leaves the failure text in place.
             m_EquiomentStateUpdate.LaserState = "设备连接失败";
             bool va = false;
 
@@ -552,12 +558,6 @@ namespace ＱCＷApp.Laser_Class
                     return false;
                 }
 
-                // An instance that is already connected will not reopen.
-                if (Connected)
-                {
-                    MessageBox.Show("请重启软件", "温馨提示！！！");
-                    return false;
-                }
                 try
                 {
                     sp = new System.IO.Ports.SerialPort();
