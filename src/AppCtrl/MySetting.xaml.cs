@@ -402,9 +402,6 @@ namespace ＱCＷApp.AppCtrl
                             lab = laser.Write_Eliminate_Call + laser.Write_OpenClose[0];
                             if (laser.Write_power_Class(lab))
                             {
-                                // If either write returns false, the button stays disabled until
-                                // an exception path or a reload.
-                                Clean_Err.IsEnabled = true;
                                 // The status is read again after clearing, so the button labels
                                 // show the device state instead of the previous one.
                                 Read_Data_State();
@@ -431,6 +428,8 @@ namespace ＱCＷApp.AppCtrl
                         }
 
                         }
+                        // Enabled again whether or not the device took the two writes.
+                        Clean_Err.IsEnabled = true;
                     }
                     else
                     {
@@ -501,35 +500,42 @@ namespace ＱCＷApp.AppCtrl
 
         private void Debug_Laser_On_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // No try/catch here, so a serial exception in this handler is not handled locally.
-            if (!laser.Connected)
+            try
             {
-                System.Windows.MessageBox.Show("当前串口已关闭，请重新连接设备", "温馨提示！！！");
-                return;
-            }
-            string lab;
-            // Same text-driven toggle as the red light; bit 0x200 decides the final label.
-            if (Debug_Laser_On_Text.Text == "当前激光为关")
-            {
-                lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[1];
-                laser.Write_power_Class(lab);
-            }
-            else
-            {
-                lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[0];
-                laser.Write_power_Class(lab);
-            }
-          
-            Read_Data_State();
-            if ((CPLD_STATE & 0x200) == 0x200)
+                if (!laser.Connected)
                 {
-                UpBlcok(Debug_Laser_On_Text, "当前激光为开", true);
-                Laser.m_EquiomentStateUpdate.LaserState = "当前激光为开";
+                    System.Windows.MessageBox.Show("当前串口已关闭，请重新连接设备", "温馨提示！！！");
+                    return;
+                }
+                string lab;
+                // Same text-driven toggle as the red light; bit 0x200 decides the final label.
+                if (Debug_Laser_On_Text.Text == "当前激光为关")
+                {
+                    lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[1];
+                    laser.Write_power_Class(lab);
                 }
                 else
                 {
-                UpBlcok(Debug_Laser_On_Text, "当前激光为关", false);
-                 Laser.m_EquiomentStateUpdate.LaserState = "当前激光为关";
+                    lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[0];
+                    laser.Write_power_Class(lab);
+                }
+          
+                Read_Data_State();
+                if ((CPLD_STATE & 0x200) == 0x200)
+                    {
+                    UpBlcok(Debug_Laser_On_Text, "当前激光为开", true);
+                    Laser.m_EquiomentStateUpdate.LaserState = "当前激光为开";
+                    }
+                    else
+                    {
+                    UpBlcok(Debug_Laser_On_Text, "当前激光为关", false);
+                     Laser.m_EquiomentStateUpdate.LaserState = "当前激光为关";
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("当前串口已关闭，请重新连接设备", "温馨提示！！！");
+                Laser.m_EquiomentStateUpdate.LaserState = "串口已关闭，请重新连接设备";
             }
         }
 
@@ -963,9 +969,10 @@ namespace ＱCＷApp.AppCtrl
                 str += DoubleTo4String((double)pwm_pulse.Value);//输出脉宽
                 str += DoubleTo4String((double)pwm_pwr.Value);//输出峰值电流
 
-                // The write result is not checked; the success text is set regardless.
-                laser.Write_power_Class(str);
-                Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入成功！ \r\n 当前平均功率输出" + r + "W";
+                if (laser.Write_power_Class(str))
+                    Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入成功！ \r\n 当前平均功率输出" + r + "W";
+                else
+                    Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入失败";
             }
             catch
             {
