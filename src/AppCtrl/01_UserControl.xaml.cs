@@ -166,10 +166,10 @@ namespace ＱCＷApp.AppCtrl
 					num = myNumer_Continuous_Electricity.Value.Value > myNumer_Max_Electricity.Value.Value ? myNumer_Max_Electricity.Value.Value/myNumer_Max_Electricity.Value.Value*255: myNumer_Continuous_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
 					// The fulfil current is clamped to 255 in the same way.
 					num2 = myNumer_Fulfil_Electricity.Value > myNumer_Max_Electricity.Value ? myNumer_Max_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255 : myNumer_Fulfil_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
-					// Pump and threshold currents are not clamped. Above max they pass 255, and
-					// DoubleTo2String keeps only the low byte.
-					pumpLedCurrent = myNumer_Pumping_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
-					ledCurrent = myNumer_Threshold_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
+					// Pump and threshold currents are clamped to 255 in the same way, as DoubleTo2String
+					// keeps only the low byte.
+					pumpLedCurrent = myNumer_Pumping_Electricity.Value > myNumer_Max_Electricity.Value ? 255 : myNumer_Pumping_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
+					ledCurrent = myNumer_Threshold_Electricity.Value > myNumer_Max_Electricity.Value ? 255 : myNumer_Threshold_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
 					isCheckedSpd = spd_check_en.IsChecked.Value;
 					isCheckedPd = pd_check_en.IsChecked.Value;
 					isCheckedTemp = temp_check_en.IsChecked.Value;
@@ -199,8 +199,8 @@ namespace ＱCＷApp.AppCtrl
 					// The field order and widths must match what Write_power_Class and the device
 					// expect: max (4 hex), continuous (4), fulfil (4), pump (2), threshold (2),
 					// max power (4), max mean power (4), max pulse energy (4), feedback mode (4).
-					// Max is written in hundredths, so 5.00 becomes "01F4".
-					readStr += DoubleTo4String(myNumer_Max_Electricity.Value.Value * 100.0);
+					// Max is written in hundredths, rounded, so 5.00 becomes "01F4".
+					readStr += DoubleTo4String(myNumer_Max_Electricity.Value.Value * 100.0 + 0.5);
 					// The casts in DoubleTo4String and DoubleTo2String truncate, and adding 0.5
 					// rounds to the nearest value. For example, 2.5 / 5 * 255 = 127.5, plus 0.5
 					// gives 128, written as "0080".
@@ -217,9 +217,12 @@ namespace ＱCＷApp.AppCtrl
 					if (laser.Write_power_Class(readStr))
 					{
 						UpData();
+						ＱCＷApp.Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "电流写入成功";
 					}
-					// This success message is set even when Write_power_Class returns false.
-					ＱCＷApp.Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "电流写入成功";
+					else
+					{
+						ＱCＷApp.Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "电流配置失败";
+					}
 				}
 				else
 				{
