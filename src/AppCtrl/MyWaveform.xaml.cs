@@ -139,7 +139,6 @@ namespace ＱCＷApp.AppCtrl
                     // The limits must be loaded before detection, because the energy, duty and
                     // rate checks all use them.
                     Read_MAX_PEAK_POWER();//读取峰值功率的程序
-                    Waveform_detaction();//波形探测
                     Read_Waveform_data();//读取波形后显示数据
 
 
@@ -172,8 +171,6 @@ namespace ＱCＷApp.AppCtrl
         /// </summary>
         private void Read_Waveform_data()
         {
-            Waveform_detaction();//波形探测
-
             UpDeta(myNumer_Pulse_one, SettingPulse_1);
             UpDeta(myNumer_Power_one, SettingPower_1);
             UpDeta(myNumer_Pulse_two, SettingPulse_2);
@@ -195,6 +192,8 @@ namespace ＱCＷApp.AppCtrl
             UpDeta(myNumer_Pulse_ten, SettingPulse_10);
             UpDeta(myNumer_Power_ten, SettingPower_10);
             UpDeta(myNumer_Frequency, Settingfreq);
+            // Detection checks the controls, so it runs once they hold the preset just read.
+            Waveform_detaction();//波形探测
             ps();//频率脉冲图
 
         }
@@ -216,20 +215,26 @@ namespace ＱCＷApp.AppCtrl
                 if (laser.Connected)
                 {
 
-                    // The write string is built straight from the controls, before Up_data copies
-                    // them into the fields. Detection then checks the copied fields, and the
-                    // string is written only when detection passes.
-                    string All = Withe(laser.With_Waveform);//拼接
+                    // Up_data copies the controls into the fields, and the limits are read again
+                    // because the energy, duty and rate checks all use them. Detection then checks
+                    // the shape and clears the power of unused points in the controls, so the
+                    // write string is built from the controls only after it passes.
                     Up_data();//绑定数据
-                    // A shape that fails detection is never written. Detection shows its own
-                    // message box for the reason before the status is set here.
-                    if (Waveform_detaction())//波形探测
+                    Read_MAX_PEAK_POWER();//读取峰值功率的程序
+                    // A shape that fails detection, or whose limits could not be read, is never
+                    // written. Detection shows its own message box for the reason before the
+                    // status is set here.
+                    if (objAC != null && Waveform_detaction())//波形探测
                     {
-
+                        string All = Withe(laser.With_Waveform);//拼接
                         if (laser.Write_power_Class(All))
                         {
                             ps();//频率脉冲图
                             Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "波形下载成功";
+                        }
+                        else
+                        {
+                            Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "波形下载失败";
                         }
                     }
                     else
@@ -398,35 +403,53 @@ namespace ＱCＷApp.AppCtrl
                 SettingPulse_10 = SP10_1;
 
 
-                // These order checks only show a message. The method keeps going, and the result
-                // can still be true.
+                // Each time point after the first must come after the one before it, unless it is
+                // zero; an out-of-order shape shows the message and fails detection.
                 if (myNumer_Pulse_two.Value != 0 && myNumer_Pulse_two.Value <= myNumer_Pulse_one.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第2点时间要大于第1点");
+                    return false;
+                }
                 if (myNumer_Pulse_three.Value != 0 && myNumer_Pulse_three.Value <= myNumer_Pulse_two.Value)
-                    
+                {
                     MessageBox.Show("ERROR:第3点时间要大于第2点");
+                    return false;
+                }
                 if (myNumer_Pulse_four.Value!=0 && myNumer_Pulse_four.Value <= myNumer_Pulse_three.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第4点时间要大于第3点");
+                    return false;
+                }
                 if (myNumer_Pulse_five.Value != 0 && myNumer_Pulse_five.Value <= myNumer_Pulse_four.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第5点时间要大于第4点");
+                    return false;
+                }
                 if (myNumer_Pulse_six.Value != 0 && myNumer_Pulse_six.Value <= myNumer_Pulse_five.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第6点时间要大于第5点");
+                    return false;
+                }
                 if (myNumer_Pulse_seven.Value != 0 && myNumer_Pulse_seven.Value <= myNumer_Pulse_six.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第7点时间要大于第6点");
+                    return false;
+                }
                 if (myNumer_Pulse_eight.Value != 0 && myNumer_Pulse_eight.Value <= myNumer_Pulse_seven.Value)
-                   
+                {
                     MessageBox.Show("ERROR:第8点时间要大于第7点");
+                    return false;
+                }
                 if (myNumer_Pulse_nine.Value != 0 && myNumer_Pulse_nine.Value <= myNumer_Pulse_eight.Value)
-                    
+                {
                     MessageBox.Show("ERROR:第9点时间要大于第8点");
+                    return false;
+                }
                 if (myNumer_Pulse_ten.Value != 0 && myNumer_Pulse_ten.Value <= myNumer_Pulse_nine.Value)
-                    
+                {
                     MessageBox.Show("ERROR:第10点时间要大于第9点");
+                    return false;
+                }
                 double fz_value; ;//数据空比来源
 
                 fz_value = Settingfreq;//频率
@@ -589,7 +612,8 @@ namespace ＱCＷApp.AppCtrl
                 if (FreqMax <= 5000)
                 {
                     UpText(MaxfreqLabel, System.Convert.ToString(FreqMax) + "(hz)");//显示最大频率
-                    CycleMin = 1000000 / FreqMax;//计算最小周期
+                    // A highest rate of zero has no period; the checks below then refuse the shape.
+                    if (FreqMax != 0) CycleMin = 1000000 / FreqMax;//计算最小周期
                 }
                 else
                 {
