@@ -96,23 +96,20 @@ namespace ＱCＷApp.UserApp
             {
                 if (value != null)
                 {
-                    // A value outside [minimum, maximum] is dropped without notice, so the stored
-                    // value and the text stay as they were.
-                    if (value > maximum || value < minimum) return;
+                    // A value outside [minimum, maximum] is dropped without notice: the stored
+                    // value stays, and the text below shows it again.
+                    if (value > maximum || value < minimum) value = valueBuf;
                 }
 
-                // The text is rewritten only when the value actually changes.
-                if (valueBuf != value)
+                // The text is rewritten on every set, with DecimalPlaces decimals.
+                valueBuf = value;
+                if (valueBuf == null)
                 {
-                    valueBuf = value;
-                    if (valueBuf == null)
-                    {
-                        textBox1.Text = "N/A";
-                    }
-                    else
-                    {
-                        textBox1.Text = valueBuf.ToString();
-                    }
+                    textBox1.Text = "N/A";
+                }
+                else
+                {
+                    textBox1.Text = valueBuf.Value.ToString("F" + decimalPlaces);
                 }
             }
         }
@@ -236,12 +233,14 @@ namespace ＱCＷApp.UserApp
 
         /// <summary>
         /// Text that does not parse, including empty text, shows the warning and leaves Value
-        /// unchanged; the parse follows the current culture.
+        /// unchanged; the parse follows the current culture. The "N/A" of a null Value is left
+        /// as it is.
         /// </summary>
         private void UpdateValue()
         {
             try
             {
+                if (Value == null && textBox1.Text == "N/A") return;
                 double val = Convert.ToDouble(textBox1.Text);
                 Value = val;
             }
