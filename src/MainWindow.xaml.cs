@@ -34,10 +34,17 @@ namespace ＱCＷApp
             // Open sets the status text itself, for success and failure alike.
             if (!laser.Open(combo_Port.Text)) return;
 
-            // These touch controls directly, so they run here on the UI thread.
-            mySetting.Init_Setting(laser);
-            myWaveform.Init(laser);
-            myTabItem.Init_tabitem(laser);
+            // These touch controls directly, so they run here on the UI thread. A reply that
+            // can't be parsed throws and ends these reads; polling still starts below.
+            try
+            {
+                mySetting.Init_Setting(laser);
+                myWaveform.Init(laser);
+                myTabItem.Init_tabitem(laser);
+            }
+            catch
+            {
+            }
 
             // The polled panels marshal to the UI themselves, and Laser's lock keeps one exchange
             // on the port at a time.
@@ -45,9 +52,17 @@ namespace ＱCＷApp
             {
                 while (laser.Connected)
                 {
-                    myCallThePolice.Init(laser);
-                    mySetting.Init_Settings(laser);
-                    myWaveform.Inits(laser);
+                    // A reply that can't be parsed throws; that poll is dropped and the next one
+                    // reads again.
+                    try
+                    {
+                        myCallThePolice.Init(laser);
+                        mySetting.Init_Settings(laser);
+                        myWaveform.Inits(laser);
+                    }
+                    catch
+                    {
+                    }
                     Thread.Sleep(1000);
                 }
             }) { IsBackground = true }.Start();
