@@ -155,7 +155,7 @@ namespace ＱCＷApp.AppCtrl
 
                     // Indices 5..7 are displayed as power/power/energy. Index 5 also scales the
                     // energy below.
-                    double[] temp5 = laser.Read_Parameter_Date(laser.Read_Parameter);
+                    double[] temp5 = laser.Read_Parameter_Data(laser.Read_Parameter);
                     double LaserPower528 = temp5[5];
                     double OneWave = temp5[6];
                     double SystemEnergy = temp5[7];
@@ -253,7 +253,7 @@ namespace ＱCＷApp.AppCtrl
                 if (combo_Mode_Sel.Text == "内控Gate模式") { SetMode = 0x0032; };
 
                 // The mode is sent as four hex digits. For example, 0x21 becomes "0021".
-                if (laser.Write_power_Class(laser.White_Mode_Sel + DoubleTo4String(SetMode)))
+                if (laser.Write_Command(laser.Write_Mode_Sel + DoubleTo4String(SetMode)))
                 {
                     Laser.m_EquiomentStateUpdate.LaserState = "模式切换成功";
                 }
@@ -261,7 +261,7 @@ namespace ＱCＷApp.AppCtrl
             }
             catch
             {
-                // A false return from Write_power_Class sets no status text; only an exception
+                // A false return from Write_Command sets no status text; only an exception
                 // reports failure.
                 Laser.m_EquiomentStateUpdate.LaserState = "模式切换失败";
             }
@@ -304,7 +304,7 @@ namespace ＱCＷApp.AppCtrl
 
                 // One hex byte is sent. For example, 100 becomes "64".
                 Setpower = laser.Write_Setting_Power + DoubleTo2String((double)myNumer_Pulse_one.Value);
-                if (laser.Write_power_Class(Setpower))
+                if (laser.Write_Command(Setpower))
                 {
                     Laser.m_EquiomentStateUpdate.LaserState = "功率设置成功";
                 }
@@ -331,7 +331,7 @@ namespace ＱCＷApp.AppCtrl
                 // The list shows 1..16 but the device uses 0..15. For example, 16 is sent as
                 // "000F". WaveSeta adds the 1 back when reading.
                 lab = laser.Write_Waveform_Handover + DoubleTo4String((double)tatesl-1);
-                if (laser.Write_power_Class(lab))
+                if (laser.Write_Command(lab))
                 {
                     Laser.m_EquiomentStateUpdate.LaserState = "波形切换成功";
                 }
@@ -361,7 +361,7 @@ namespace ＱCＷApp.AppCtrl
                     // The value is truncated to a whole number and sent as hex. For example, 12
                     // becomes "000C".
                     lab = laser.Write_Open_light + DoubleTo4String((double)myNumer_Opne_data.Value);
-                    if (laser.Write_power_Class(lab))
+                    if (laser.Write_Command(lab))
                     {
                         Laser.m_EquiomentStateUpdate.LaserState = "开光时间测试写入成功";
                     }
@@ -397,10 +397,10 @@ namespace ＱCＷApp.AppCtrl
                         // Writes the "1" value and then the "0" value; the second write is sent
                         // only if the first succeeds.
                         string lab = laser.Write_Eliminate_Call + laser.Write_OpenClose[1];
-                        if (laser.Write_power_Class(lab))
+                        if (laser.Write_Command(lab))
                         {
                             lab = laser.Write_Eliminate_Call + laser.Write_OpenClose[0];
-                            if (laser.Write_power_Class(lab))
+                            if (laser.Write_Command(lab))
                             {
                                 // The status is read again after clearing, so the button labels
                                 // show the device state instead of the previous one.
@@ -460,12 +460,12 @@ namespace ＱCＷApp.AppCtrl
                         lab = laser.Write_OpenClose_RedLight + laser.Write_OpenClose[1];
                         // The write result is ignored; the label follows the status bit read
                         // afterwards.
-                        laser.Write_power_Class(lab);
+                        laser.Write_Command(lab);
                     }
                     else
                     {
                         lab = laser.Write_OpenClose_RedLight + laser.Write_OpenClose[0];
-                        laser.Write_power_Class(lab);
+                        laser.Write_Command(lab);
                     }
 
                     // The label always reflects the read-back bit 0x4000, even if the write had no
@@ -512,12 +512,12 @@ namespace ＱCＷApp.AppCtrl
                 if (Debug_Laser_On_Text.Text == "当前激光为关")
                 {
                     lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[1];
-                    laser.Write_power_Class(lab);
+                    laser.Write_Command(lab);
                 }
                 else
                 {
                     lab = laser.Write_OpenClose_Laser + laser.Write_OpenClose[0];
-                    laser.Write_power_Class(lab);
+                    laser.Write_Command(lab);
                 }
           
                 Read_Data_State();
@@ -581,7 +581,7 @@ namespace ＱCＷApp.AppCtrl
                 Snserises += SN_LENGTH;
 
                 SetCuer = laser.Write_Serial_Number + Snserises;
-                if(laser.Write_power_Class(SetCuer))
+                if(laser.Write_Command(SetCuer))
                 {
                     // The serial number is read back from the device so the box shows what was
                     // stored.
@@ -802,7 +802,7 @@ namespace ＱCＷApp.AppCtrl
                 {
                     double[] obj = null;
 
-                    obj = laser.Read_Parameter_Date(laser.Read_Parameter);
+                    obj = laser.Read_Parameter_Data(laser.Read_Parameter);
                     if (obj != null)
                     {
                         // Uses index 8 of the parameter array and overwrites what Read_DataParam
@@ -940,7 +940,7 @@ namespace ＱCＷApp.AppCtrl
                 tat = 0;
                 red = true;
 
-                double[] temp5 = laser.Read_Parameter_Date(laser.Read_Parameter);
+                double[] temp5 = laser.Read_Parameter_Data(laser.Read_Parameter);
                 double LaserPower528 = temp5[5];//激光输出功率额
                 // Average power is pulse × rated power / period. For example, pulse 100, rated 500
                 // and frequency 1000 give 100*500/1000 = 50.
@@ -969,7 +969,7 @@ namespace ＱCＷApp.AppCtrl
                 str += DoubleTo4String((double)pwm_pulse.Value);//输出脉宽
                 str += DoubleTo4String((double)pwm_pwr.Value);//输出峰值电流
 
-                if (laser.Write_power_Class(str))
+                if (laser.Write_Command(str))
                     Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入成功！ \r\n 当前平均功率输出" + r + "W";
                 else
                     Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入失败";

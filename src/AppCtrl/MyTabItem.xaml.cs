@@ -160,7 +160,7 @@ namespace ＱCＷApp.AppCtrl
 				if (laser.Connected)
 				{
 					readStr = "";
-					readStr = laser.Read_Electricity_allocation;
+					readStr = laser.Write_Electricity_allocation;
 					// A continuous current above max is written as the full-scale 255 instead of a
 					// ratio over 1.
 					num = myNumer_Continuous_Electricity.Value.Value > myNumer_Max_Electricity.Value.Value ? myNumer_Max_Electricity.Value.Value/myNumer_Max_Electricity.Value.Value*255: myNumer_Continuous_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
@@ -196,7 +196,7 @@ namespace ＱCＷApp.AppCtrl
 					{
 						fbMode |= 16;
 					}
-					// The field order and widths must match what Write_power_Class and the device
+					// The field order and widths must match what Write_Command and the device
 					// expect: max (4 hex), continuous (4), fulfil (4), pump (2), threshold (2),
 					// max power (4), max mean power (4), max pulse energy (4), feedback mode (4).
 					// Max is written in hundredths, rounded, so 5.00 becomes "01F4".
@@ -214,7 +214,7 @@ namespace ＱCＷApp.AppCtrl
 					readStr += DoubleTo4String (fbMode);
 					// The fields are read back only after a successful write, so the panel shows
 					// what the device actually stored.
-					if (laser.Write_power_Class(readStr))
+					if (laser.Write_Command(readStr))
 					{
 						UpData();
 						ＱCＷApp.Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "电流写入成功";

@@ -155,7 +155,7 @@ namespace ＱCＷApp.AppCtrl
         private void Read_MAX_PEAK_POWER()
         {
             //获取设备参数
-            objAC = laser.Read_Parameter_Date(laser.Read_Parameter);
+            objAC = laser.Read_Parameter_Data(laser.Read_Parameter);
             if (objAC != null)
             {
                 // Only slots 5, 6 and 7 of the parameter array are used. If the read returns null,
@@ -226,8 +226,8 @@ namespace ＱCＷApp.AppCtrl
                     // status is set here.
                     if (objAC != null && Waveform_detaction())//波形探测
                     {
-                        string All = Withe(laser.With_Waveform);//拼接
-                        if (laser.Write_power_Class(All))
+                        string All = Withe(laser.Write_Waveform);//拼接
+                        if (laser.Write_Command(All))
                         {
                             ps();//频率脉冲图
                             Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "波形下载成功";

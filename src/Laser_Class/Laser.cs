@@ -22,7 +22,7 @@ namespace ＱCＷApp.Laser_Class
         /// <summary>
         /// 写入ABCD指令
         /// </summary>
-        public string Wtite_Send_ABCD = "5aa5000100010006ABCD";
+        public string Write_Send_ABCD = "5aa5000100010006ABCD";
         /// <summary>
         /// 读取ABCD指令
         /// </summary>
@@ -42,9 +42,9 @@ namespace ＱCＷApp.Laser_Class
         /// </summary>
         public string Read_Waveform = "5aa500020016";
         /// <summary>
-        /// 读取功率指令
+        /// 写入波形指令
         /// </summary>
-        public string With_Waveform = "5aa50003";
+        public string Write_Waveform = "5aa50003";
         /// <summary>
         /// 读取参参数指令
         /// </summary>
@@ -56,7 +56,7 @@ namespace ＱCＷApp.Laser_Class
         /// <summary>
         /// 写入模式选择指令
         /// </summary>
-        public string White_Mode_Sel = "5aa5000100010041";
+        public string Write_Mode_Sel = "5aa5000100010041";
         /// <summary>
         /// 锁定功率指令
         /// </summary>
@@ -108,9 +108,9 @@ namespace ＱCＷApp.Laser_Class
         /// </summary>
         public string Read_Pd_Laser = "5aa5000200018014";
         /// <summary>
-        /// 读取电力配置
+        /// 写入电力配置
         /// </summary>
-        public string Read_Electricity_allocation = "5aa5000100080037";
+        public string Write_Electricity_allocation = "5aa5000100080037";
         /// <summary>
         /// ADC读取温度
         /// </summary>
@@ -137,7 +137,7 @@ namespace ＱCＷApp.Laser_Class
         /// <summary>
         /// Lock object that keeps one send-and-read exchange on the port at a time.
         /// </summary>
-        private object obj = new object();
+        private object sendLock = new object();
         public Laser()
         {
 
@@ -155,11 +155,9 @@ namespace ＱCＷApp.Laser_Class
             string result;
             string head = "";
             string dataEquiomentGroup;
-            string sendData = null;
-
             // Read appends a second checksum computed over this string plus its checksum, so the
             // frame carries two 4-digit sums.
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             // 110 is returned when the exchange fails or the header is not 5A A5.
             int resultData = 110;
             if (Read(sendData, out result))
@@ -195,9 +193,7 @@ namespace ＱCＷApp.Laser_Class
             string dataEquiomentGroup;
             int resultData = 110;
 
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -227,9 +223,7 @@ namespace ＱCＷApp.Laser_Class
             string head = "";
             string dataEquiomentGroup;
             int resultData = 110;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -254,15 +248,13 @@ namespace ＱCＷApp.Laser_Class
         /// </summary>
         /// <param name="obj">读取的字符串</param>
         /// <returns></returns>
-        public double[] Read_Parameter_Date(string obj)
+        public double[] Read_Parameter_Data(string obj)
         {
             string result;
             string head = "";
             string dataEquiomentGroup;
 
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             List<double> resultData = new List<double>();
             double[] va = null;
             if (Read(sendData, out result))
@@ -318,11 +310,7 @@ namespace ＱCＷApp.Laser_Class
         {
             string result;
             string head = "";
-            string dataEquiomentGroup;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
-            List<double> resultData = new List<double>();
+            string sendData = obj + CreateCheck(obj);
             string[] va = null;
             if (Read(sendData, out result))
             {
@@ -353,9 +341,7 @@ namespace ＱCＷApp.Laser_Class
             string result;
             string head = "";
             string dataEquiomentGroup = null;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -380,9 +366,7 @@ namespace ＱCＷApp.Laser_Class
             string head = "";
             List<string> dataEquiomentGroup = new List<string>();
             string[] va = null;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -390,17 +374,17 @@ namespace ＱCＷApp.Laser_Class
                 if (head == "5AA5")
                 {
                     #region 用来使用微调按键调整参数值
-                    // Same byte positions as Read_Parameter_Date, but kept as hex text with no
+                    // Same byte positions as Read_Parameter_Data, but kept as hex text with no
                     // scaling.
-                    dataEquiomentGroup.Add(Convert.ToString(grp[8] + grp[9]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[10] + grp[11]));//待定 抬1温度
-                    dataEquiomentGroup.Add(Convert.ToString(grp[12] + grp[13]));//待定 抬2温度
-                    dataEquiomentGroup.Add(Convert.ToString(grp[14]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[15]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[16] + grp[17]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[18] + grp[19]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[20] + grp[21]));
-                    dataEquiomentGroup.Add(Convert.ToString(grp[26] + grp[27]));
+                    dataEquiomentGroup.Add(grp[8] + grp[9]);
+                    dataEquiomentGroup.Add(grp[10] + grp[11]);//待定 抬1温度
+                    dataEquiomentGroup.Add(grp[12] + grp[13]);//待定 抬2温度
+                    dataEquiomentGroup.Add(grp[14]);
+                    dataEquiomentGroup.Add(grp[15]);
+                    dataEquiomentGroup.Add(grp[16] + grp[17]);
+                    dataEquiomentGroup.Add(grp[18] + grp[19]);
+                    dataEquiomentGroup.Add(grp[20] + grp[21]);
+                    dataEquiomentGroup.Add(grp[26] + grp[27]);
 
                     va = dataEquiomentGroup.ToArray();
                     #endregion
@@ -419,9 +403,7 @@ namespace ＱCＷApp.Laser_Class
             string result;
             string head = "";
             string[] dataEquiomentGroup = null;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -436,18 +418,16 @@ namespace ＱCＷApp.Laser_Class
 
 
         /// <summary>
-        /// 写激光功率指令--晶振
+        /// 写入指令
         /// </summary>
         /// <param name="obj">设置数值</param>
         /// <returns></returns>
-        public bool Write_power_Class(string obj)
+        public bool Write_Command(string obj)
         {
             string result;
             string head = "";
             bool dataEquiomentGroup = false;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             // Lower case does not change the bytes, because both CreateCheck and Send parse hex in
             // either case.
             sendData = sendData.ToLower();
@@ -475,9 +455,7 @@ namespace ＱCＷApp.Laser_Class
             string head = "";
 
             string dataEquiomentGroup = null;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -500,9 +478,7 @@ namespace ＱCＷApp.Laser_Class
             string result;
             string head = "";
             string dataEquiomentGroup = null;
-            string sendData = null;
-
-            sendData = obj + CreateCheck(obj);
+            string sendData = obj + CreateCheck(obj);
             if (Read(sendData, out result))
             {
                 grp = result.Split(' ');
@@ -573,7 +549,7 @@ namespace ＱCＷApp.Laser_Class
                     sp.DiscardOutBuffer();
                     // Connected becomes true only when the handshake reply matches exactly. On a
                     // mismatch the method returns false and the port stays open.
-                    if (COM_abcd_data(Wtite_Send_ABCD))
+                    if (COM_abcd_data(Write_Send_ABCD))
                     {
                         this.Connected = true;
                         va = true;
@@ -663,7 +639,7 @@ namespace ＱCＷApp.Laser_Class
         /// <returns></returns>
         private Boolean? Send(Boolean write, string sendData, out string result)
         {
-            lock (obj)
+            lock (sendLock)
             {
                 result = "";
                 // The same delay follows every written chunk and comes once more before the reply
@@ -733,8 +709,7 @@ namespace ＱCＷApp.Laser_Class
                 }
                 catch
                 {
-                    // Close_com only shows the text; it does not close the port.
-                    Close_com("如果无法发送，产生异常");
+                    Show_Message("如果无法发送，产生异常");
                     Connected = false;
                     return false;
                 }
@@ -768,7 +743,7 @@ namespace ＱCＷApp.Laser_Class
                 return true;
             }
         }
-        public void Close_com(string str_obj)
+        public void Show_Message(string str_obj)
         {
             MessageBox.Show(str_obj);
         }

@@ -39,11 +39,11 @@ namespace QCWApp.Tests
         [Fact]
         public void Connect_HandshakeMatchesOnlyWhenTheDeviceAnswers()
         {
-            Assert.True(laser.COM_abcd_data(laser.Wtite_Send_ABCD));
+            Assert.True(laser.COM_abcd_data(laser.Write_Send_ABCD));
             Assert.Equal(0xABCD, device.Registers[0x0006]);
 
             device.Silent = true;
-            Assert.False(laser.COM_abcd_data(laser.Wtite_Send_ABCD));
+            Assert.False(laser.COM_abcd_data(laser.Write_Send_ABCD));
         }
 
         [Fact]
@@ -95,7 +95,7 @@ namespace QCWApp.Tests
             device.Registers[0x3A] = 0x80FF;
             device.Registers[0x3B] = 500;
             device.Registers[0x40] = 60;
-            double[] param = laser.Read_Parameter_Date(laser.Read_Parameter);
+            double[] param = laser.Read_Parameter_Data(laser.Read_Parameter);
             Assert.Equal(100.0, param[0]);
             Assert.Equal(128 * 100.0 / 255, param[1], 6);
             Assert.Equal(100.0, param[2], 6);
@@ -105,29 +105,29 @@ namespace QCWApp.Tests
             Assert.Equal(60.0, param[8]);
 
             device.Registers[0x37] = 0xFF00;
-            Assert.Null(laser.Read_Parameter_Date(laser.Read_Parameter));
+            Assert.Null(laser.Read_Parameter_Data(laser.Read_Parameter));
         }
 
         [Fact]
         public void Writes_ReadBackWhereThePanelsReadThem()
         {
             // Work mode 内控脉冲.
-            Assert.True(laser.Write_power_Class(laser.White_Mode_Sel + "0021"));
+            Assert.True(laser.Write_Command(laser.Write_Mode_Sel + "0021"));
             Assert.Equal(0x0021, device.Registers[0x41]);
 
             // Internal power 100, one byte.
-            Assert.True(laser.Write_power_Class(laser.Write_Setting_Power + "64"));
+            Assert.True(laser.Write_Command(laser.Write_Setting_Power + "64"));
             Assert.Equal("0064", laser.Read_Param(laser.Read_Reference_Param)[8]);
 
             // SN "AB123456": 14 bytes padded with zeros, then the length word.
-            Assert.True(laser.Write_power_Class(laser.Write_Serial_Number + "4142313233343536".PadRight(28, '0') + "0008"));
+            Assert.True(laser.Write_Command(laser.Write_Serial_Number + "4142313233343536".PadRight(28, '0') + "0008"));
             string[] sn = laser.Read_Refresh(laser.Read_laser_SNData);
             Assert.Equal("4142313233343536", string.Concat(sn[8..16]));
             Assert.Equal("08", sn[23]);
 
             // Admin currents: max 5.00, continuous and fulfil 0x80, pump 0x10, threshold 0x20,
             // the power and energy limits, then the feedback mode.
-            Assert.True(laser.Write_power_Class(laser.Read_Electricity_allocation + "01F4" + "0080" + "0080" + "10" + "20" + "01F4" + "012C" + "0064" + "0003"));
+            Assert.True(laser.Write_Command(laser.Write_Electricity_allocation + "01F4" + "0080" + "0080" + "10" + "20" + "01F4" + "012C" + "0064" + "0003"));
             Assert.Equal(new[] { "01F4", "0080", "0080", "10", "20", "01F4", "012C", "0064", "0064" }, laser.Read_Param(laser.Read_Reference_Param));
             Assert.Equal(0x0003, device.Registers[0x3E]);
         }
@@ -138,7 +138,7 @@ namespace QCWApp.Tests
             // Preset 3 (index 2): rate 100.0, then ten time/power pairs.
             string shape = "03E8" + "0014" + "0064" + "001E" + "0032" + "0028" + "0032" + "0032" + "0000";
             shape = shape.PadRight(21 * 4, '0');
-            Assert.True(laser.Write_power_Class(laser.With_Waveform + "0002" + shape));
+            Assert.True(laser.Write_Command(laser.Write_Waveform + "0002" + shape));
 
             // MyWaveform reads preset 3 at (3 - 1) * 21 + 0x42 = 0x6C.
             string[] wave = laser.Read_Waveform_Method(laser.Read_Waveform + "006C");
