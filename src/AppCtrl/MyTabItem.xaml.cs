@@ -54,48 +54,48 @@ namespace ＱCＷApp.AppCtrl
 		{
 			laser = mylaser;
 			UpData();
-			Visibilit_show();
+			Visibility_show();
 		}
 		private void UpData()
 		{
 			try
 			{
-				string[] array = laser.Read_Param(laser.Read_Reference_Param);
-				int num;
+				string[] param = laser.Read_Param(laser.Read_Reference_Param);
+				int fbMode;
 				string data;
-				if (array != null)
+				if (param != null)
 				{
 					// Max current comes back in hundredths, so hex "01F4" (500) gives 5.00. The
 					// four currents after it are scaled by this value, so it must be decoded
 					// first.
-					double num2 = (double)Convert.ToInt32(array[0], 16) / 100.0;
-					UpDataValue(this.myNumer_Max_Electricity, num2);
+					double maxCurrent = Convert.ToInt32(param[0], 16) / 100.0;
+					UpDataValue(this.myNumer_Max_Electricity, maxCurrent);
 					// The device holds these currents as fractions of max in 0..255, so 0x80 (128)
 					// with a 5.00 max gives 128 * 5 / 255, about 2.51.
-					double num3 = (double)Convert.ToInt32(array[1], 16) * num2 / 255.0;
-					UpDataValue(this.myNumer_Continuous_Electricity, num3);
-					double num4 = (double)Convert.ToInt32(array[2], 16) * num2 / 255.0;
-					UpDataValue(this.myNumer_Fulfil_Electricity, num4);
-					double num5 = (double)Convert.ToInt32(array[3], 16) * num2 / 255.0;
-					UpDataValue(this.myNumer_Pumping_Electricity, num5);
-					double num6 = (double)Convert.ToInt32(array[4], 16) * num2 / 255.0;
-					UpDataValue(this.myNumer_Threshold_Electricity, num6);
+					double continuousCurrent = Convert.ToInt32(param[1], 16) * maxCurrent / 255.0;
+					UpDataValue(this.myNumer_Continuous_Electricity, continuousCurrent);
+					double fulfilCurrent = Convert.ToInt32(param[2], 16) * maxCurrent / 255.0;
+					UpDataValue(this.myNumer_Fulfil_Electricity, fulfilCurrent);
+					double pumpCurrent = Convert.ToInt32(param[3], 16) * maxCurrent / 255.0;
+					UpDataValue(this.myNumer_Pumping_Electricity, pumpCurrent);
+					double thresholdCurrent = Convert.ToInt32(param[4], 16) * maxCurrent / 255.0;
+					UpDataValue(this.myNumer_Threshold_Electricity, thresholdCurrent);
 					// Power and energy limits are raw hex values with no scaling, and the same raw
 					// values are written back.
-					double num7 = Convert.ToInt32(array[5], 16);
-					UpDataValue(this.myNumer_Max_Power, num7);
-					double num8 = Convert.ToInt32(array[6], 16);
-					UpDataValue(this.myNumer_MaxMean_Power, num8);
-					double num9 = Convert.ToInt32(array[7], 16);
-					UpDataValue(this.myNumer_MaxPulse_Energy, num9);
+					double maxPower = Convert.ToInt32(param[5], 16);
+					UpDataValue(this.myNumer_Max_Power, maxPower);
+					double maxMeanPower = Convert.ToInt32(param[6], 16);
+					UpDataValue(this.myNumer_MaxMean_Power, maxMeanPower);
+					double maxPulseEnergy = Convert.ToInt32(param[7], 16);
+					UpDataValue(this.myNumer_MaxPulse_Energy, maxPulseEnergy);
 				}
 				data = laser.MCUvalueData(laser.Read_Pd_Laser);
 				if (data != null)
 				{
 					// Feedback bits: 1 spd, 2 pd, 4 temp, 8 ana, 16 QBH. Modify_Click builds
 					// fbMode with the same layout.
-					num = Convert.ToInt32(data, 16);
-					if((num & 1) == 1)
+					fbMode = Convert.ToInt32(data, 16);
+					if((fbMode & 1) == 1)
 					{
 						Up_IsChecked(spd_check_en, true);
 					}
@@ -103,7 +103,7 @@ namespace ＱCＷApp.AppCtrl
 					{
 						Up_IsChecked(spd_check_en, false);
 					}
-					if((num & 2) == 2)
+					if((fbMode & 2) == 2)
 					{
 						Up_IsChecked(pd_check_en, true);
 					}
@@ -111,7 +111,7 @@ namespace ＱCＷApp.AppCtrl
 					{
 						Up_IsChecked(pd_check_en, false);
 					}
-					if ((num & 4) == 4)
+					if ((fbMode & 4) == 4)
 					{
 						Up_IsChecked(temp_check_en, true);
 					}
@@ -119,7 +119,7 @@ namespace ＱCＷApp.AppCtrl
 					{
 						Up_IsChecked(temp_check_en, false);
 					}
-					if ((num & 8) == 8)
+					if ((fbMode & 8) == 8)
 					{
 						Up_IsChecked(ana_check_en, true);
 					}
@@ -127,7 +127,7 @@ namespace ＱCＷApp.AppCtrl
 					{
 						Up_IsChecked(ana_check_en, false);
 					}
-					if ((num & 16) == 16)
+					if ((fbMode & 16) == 16)
 					{
 						spd_check_QBH.IsChecked = true;
 					}
@@ -153,19 +153,18 @@ namespace ＱCＷApp.AppCtrl
 			bool isCheckedAna;
 			bool isCheckedQBH;
 			int fbMode;
-			double num;
-			double num2;
+			double continuousCurrent;
+			double fulfilCurrent;
 			try
 			{
 				if (laser.Connected)
 				{
-					readStr = "";
 					readStr = laser.Write_Electricity_allocation;
 					// A continuous current above max is written as the full-scale 255 instead of a
 					// ratio over 1.
-					num = myNumer_Continuous_Electricity.Value.Value > myNumer_Max_Electricity.Value.Value ? myNumer_Max_Electricity.Value.Value/myNumer_Max_Electricity.Value.Value*255: myNumer_Continuous_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
+					continuousCurrent = myNumer_Continuous_Electricity.Value.Value > myNumer_Max_Electricity.Value.Value ? myNumer_Max_Electricity.Value.Value/myNumer_Max_Electricity.Value.Value*255: myNumer_Continuous_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
 					// The fulfil current is clamped to 255 in the same way.
-					num2 = myNumer_Fulfil_Electricity.Value > myNumer_Max_Electricity.Value ? myNumer_Max_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255 : myNumer_Fulfil_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
+					fulfilCurrent = myNumer_Fulfil_Electricity.Value > myNumer_Max_Electricity.Value ? myNumer_Max_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255 : myNumer_Fulfil_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
 					// Pump and threshold currents are clamped to 255 in the same way, as DoubleTo2String
 					// keeps only the low byte.
 					pumpLedCurrent = myNumer_Pumping_Electricity.Value > myNumer_Max_Electricity.Value ? 255 : myNumer_Pumping_Electricity.Value.Value / myNumer_Max_Electricity.Value.Value * 255;
@@ -204,8 +203,8 @@ namespace ＱCＷApp.AppCtrl
 					// The casts in DoubleTo4String and DoubleTo2String truncate, and adding 0.5
 					// rounds to the nearest value. For example, 2.5 / 5 * 255 = 127.5, plus 0.5
 					// gives 128, written as "0080".
-					readStr += DoubleTo4String(num+0.5);
-					readStr += DoubleTo4String(num2 + 0.5);
+					readStr += DoubleTo4String(continuousCurrent+0.5);
+					readStr += DoubleTo4String(fulfilCurrent + 0.5);
 					readStr += DoubleTo2String(pumpLedCurrent + 0.5);
 					readStr += DoubleTo2String(ledCurrent + 0.5);
 					readStr += DoubleTo4String(myNumer_Max_Power.Value.Value);
@@ -292,7 +291,7 @@ namespace ＱCＷApp.AppCtrl
 		/// The admin grid stays collapsed and the password grid stays shown until the correct
 		/// password is entered in passwordBox_KeyDown.
 		/// </summary>
-		public void Visibilit_show()
+		public void Visibility_show()
 		{
 			if (VisibilityBool)
 			{
