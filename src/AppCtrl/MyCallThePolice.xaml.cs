@@ -24,7 +24,7 @@ namespace ＱCＷApp.AppCtrl
 
         public int ANA_WAVE_ERR;
 
-        public int MCU_STAE;
+        public int MCU_STATE;
 
         public MyCallThePolice()
         {
@@ -216,9 +216,9 @@ namespace ＱCＷApp.AppCtrl
         /// </summary>
         public void Call_MCU()
         {
-            MCU_STAE = laser.Read_MCU_Call(laser.Read_MCU_Value);
+            MCU_STATE = laser.Read_MCU_Call(laser.Read_MCU_Value);
             // Only bit 0x4 of the MCU register is shown; other bits are ignored.
-            if ((MCU_STAE & 0X4) == 0X4)
+            if ((MCU_STATE & 0X4) == 0X4)
             {
                 Uptem(myLED_Laser_config, true);
             }
@@ -232,20 +232,20 @@ namespace ＱCＷApp.AppCtrl
         /// true sets red (alarm), false sets green. This is safe to call from a worker thread
         /// because the change is marshalled to the UI thread.
         /// </summary>
-        public void Uptem(MyLED myLED_COM, bool ta)
+        public void Uptem(MyLED myLED, bool alarm)
         {
-            if (ta)
+            if (alarm)
             {
                 Dispatcher.Invoke(new Action(() =>
                 {
-                    myLED_COM.MyState = MyLED.State.Red;
+                    myLED.MyState = MyLED.State.Red;
                 }));
             }
             else
             {
                 Dispatcher.Invoke(new Action(() =>
                 {
-                    myLED_COM.MyState = MyLED.State.Green;
+                    myLED.MyState = MyLED.State.Green;
                 }));
             }
         }
