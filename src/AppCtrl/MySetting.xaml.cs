@@ -48,7 +48,7 @@ namespace ＱCＷApp.AppCtrl
             Read_DataParam();//读出内控功率
             Read_Data_State();
             Read_MCU_text();
-            WaveSeta();
+            Read_WaveSetNum();
             Read_power_up();
             Read_butt_Up();
             Read_CurSN();
@@ -59,7 +59,7 @@ namespace ＱCＷApp.AppCtrl
         /// </summary>
         public void Init_Settings(Laser mylaser)//初始化设备窗口中的控件数值
         {
-            Read_DAta();
+            Read_Data();
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace ＱCＷApp.AppCtrl
         /// 读出当前设备参数状态并更新设备界面
         /// </summary>
 
-        private void Read_DAta()
+        private void Read_Data()
         {
             // Any parse or index failure leaves the displayed values unchanged, because the
             // exception is swallowed.
@@ -148,20 +148,20 @@ namespace ＱCＷApp.AppCtrl
                     rat9 = obj[26] + obj[27];
                     string CPLDVersions = obj[28] + obj[29] + obj[30] + obj[31];//CPLD版本
 
-                    Uptextblcok(CPLDValue, lab);
+                    UpTextBox(CPLDValue, lab);
                  
-                    Uptextblcok(CPLDVersion, CPLDVersions);
+                    UpTextBox(CPLDVersion, CPLDVersions);
 
 
                     // Indices 5..7 are displayed as power/power/energy. Index 5 also scales the
                     // energy below.
-                    double[] temp5 = laser.Read_Parameter_Data(laser.Read_Parameter);
-                    double LaserPower528 = temp5[5];
-                    double OneWave = temp5[6];
-                    double SystemEnergy = temp5[7];
-                    string EqyType =Convert.ToString(LaserPower528)+ "W/" + Convert.ToString(OneWave) + "W/" + Convert.ToString(SystemEnergy) + "J";
+                    double[] param = laser.Read_Parameter_Data(laser.Read_Parameter);
+                    double LaserPower = param[5];
+                    double OneWave = param[6];
+                    double SystemEnergy = param[7];
+                    string EqyType =Convert.ToString(LaserPower)+ "W/" + Convert.ToString(OneWave) + "W/" + Convert.ToString(SystemEnergy) + "J";
 
-                    Uptextblcok(EquipmentType, EqyType);
+                    UpTextBox(EquipmentType, EqyType);
 
                     int CPLD_REFRESH_FREQ = Convert.ToUInt16(rat2, 16);//刷新频率
                     int CPLD_REFRESH_PERIOD = Convert.ToUInt16(rat4, 16);
@@ -175,8 +175,8 @@ namespace ＱCＷApp.AppCtrl
                     // For example, period 12 gives 1e6/(13*16) ≈ 4807.69. Period 0 gives 62500,
                     // which the clamp below cuts to 5000.
                     double ANA_FREQ_VAL = (1000000.0 / ((CPLD_REFRESH_PERIOD + 1) * 16));
-                    // For example, temp5[5]=100 with AD=255 gives 100*255*256/255e6 = 0.0256.
-                    double ENERGY_VAL = ((temp5[5] * CPLD_REFRESH_PWR_AD * 256) / 255000000.0);
+                    // For example, param[5]=100 with AD=255 gives 100*255*256/255e6 = 0.0256.
+                    double ENERGY_VAL = ((param[5] * CPLD_REFRESH_PWR_AD * 256) / 255000000.0);
                     // For example, an on-time count of 625 gives 625*16/1000 = 10.
                     double ANA_PULSE_VAL = CPLD_REFRESH_ONTIME * 16 / 1000.0;//脉宽
                     double ANA_PULSE_ALL_VAL = CPLD_REFRESH_OFFTIME * 16 / 1000.0;//脉冲宽度
@@ -218,7 +218,7 @@ namespace ＱCＷApp.AppCtrl
                 string obj = "";
                 // Any failure leaves MCUValue unchanged.
                 obj = laser.MCUvalueData(laser.Read_MCU_Value);
-                Uptextblcok(MCUValue, obj);
+                UpTextBox(MCUValue, obj);
             }
             catch
             { }
@@ -293,7 +293,6 @@ namespace ＱCＷApp.AppCtrl
                     Laser.m_EquiomentStateUpdate.LaserState = "当前串口已关闭，请重新连接设备";
                     return;
                 }
-                Setpower = "";
                 //判断激光状态  关光才能切换内控功率
 
                 if ((CPLD_STATE & 0x2000) == 0x2000)
@@ -327,10 +326,10 @@ namespace ＱCＷApp.AppCtrl
                 }
                 string lab;
                 // A non-numeric combo text throws and is reported as a waveform switch failure.
-                int tatesl = Int32.Parse(comboBox_WaveSetNum.Text);
+                int waveNum = Int32.Parse(comboBox_WaveSetNum.Text);
                 // The list shows 1..16 but the device uses 0..15. For example, 16 is sent as
-                // "000F". WaveSeta adds the 1 back when reading.
-                lab = laser.Write_Waveform_Handover + DoubleTo4String((double)tatesl-1);
+                // "000F". Read_WaveSetNum adds the 1 back when reading.
+                lab = laser.Write_Waveform_Handover + DoubleTo4String(waveNum-1);
                 if (laser.Write_Command(lab))
                 {
                     Laser.m_EquiomentStateUpdate.LaserState = "波形切换成功";
@@ -407,21 +406,21 @@ namespace ＱCＷApp.AppCtrl
                                 Read_Data_State();
                                 if ((CPLD_STATE & 0x200) == 0x200)
                                 {
-                                    UpBlcok(Debug_Laser_On_Text, "当前激光为开", true);
+                                    UpBlock(Debug_Laser_On_Text, "当前激光为开", true);
                                 }
                                 else
                                 {
-                                    UpBlcok(Debug_Laser_On_Text, "当前激光为关", false);
+                                    UpBlock(Debug_Laser_On_Text, "当前激光为关", false);
                                 }
 
                                 Read_Data_State();
                                 if ((CPLD_STATE & 0x4000) == 0x4000)
                                 {
-                                    UpBlcok(RedLightText, "当前红光为开", true);
+                                    UpBlock(RedLightText, "当前红光为开", true);
                                 }
                                 else
                                 {
-                                    UpBlcok(RedLightText, "当前红光为关", false);
+                                    UpBlock(RedLightText, "当前红光为关", false);
                                 }
 
                                 Laser.m_EquiomentStateUpdate.LaserState = "清除报警正常";
@@ -454,7 +453,7 @@ namespace ＱCＷApp.AppCtrl
                 {
                     string lab;
                     // Toggles based on the label text, so this text must stay identical to the
-                    // strings written by UpBlcok and Read_butt_Up.
+                    // strings written by UpBlock and Read_butt_Up.
                     if (RedLightText.Text == "当前红光为关")
                     { 
                         lab = laser.Write_OpenClose_RedLight + laser.Write_OpenClose[1];
@@ -474,12 +473,12 @@ namespace ＱCＷApp.AppCtrl
 
                     if ((CPLD_STATE & 0x4000) == 0x4000)
                     {
-                        UpBlcok(RedLightText, "当前红光为开",true);
+                        UpBlock(RedLightText, "当前红光为开",true);
                         Laser.m_EquiomentStateUpdate.LaserState = "当前红光为开";
                     }
                     else
                     {
-                        UpBlcok(RedLightText, "当前红光为关", false);
+                        UpBlock(RedLightText, "当前红光为关", false);
                         Laser.m_EquiomentStateUpdate.LaserState = "当前红光为关";
                     }
                 }
@@ -523,12 +522,12 @@ namespace ＱCＷApp.AppCtrl
                 Read_Data_State();
                 if ((CPLD_STATE & 0x200) == 0x200)
                     {
-                    UpBlcok(Debug_Laser_On_Text, "当前激光为开", true);
+                    UpBlock(Debug_Laser_On_Text, "当前激光为开", true);
                     Laser.m_EquiomentStateUpdate.LaserState = "当前激光为开";
                     }
                     else
                     {
-                    UpBlcok(Debug_Laser_On_Text, "当前激光为关", false);
+                    UpBlock(Debug_Laser_On_Text, "当前激光为关", false);
                      Laser.m_EquiomentStateUpdate.LaserState = "当前激光为关";
                 }
             }
@@ -550,7 +549,7 @@ namespace ＱCＷApp.AppCtrl
                     System.Windows.MessageBox.Show("当前串口已关闭，请重新连接设备", "温馨提示！！！");
                     return;
                 }
-                string SetCuer;
+                string SetSN;
 
                 string sn=CurSN.Text;
                 string Snserises = "";
@@ -577,11 +576,11 @@ namespace ＱCＷApp.AppCtrl
                 string SN_LENGTH;
                // A length of 8..14 is one hex digit, so this is always four digits. For example,
                // 10 becomes "000A".
-               SN_LENGTH =  "000" + string.Format("{0:X}", (object)sn.Length);
+               SN_LENGTH =  "000" + string.Format("{0:X}", sn.Length);
                 Snserises += SN_LENGTH;
 
-                SetCuer = laser.Write_Serial_Number + Snserises;
-                if(laser.Write_Command(SetCuer))
+                SetSN = laser.Write_Serial_Number + Snserises;
+                if(laser.Write_Command(SetSN))
                 {
                     // The serial number is read back from the device so the box shows what was
                     // stored.
@@ -684,7 +683,7 @@ namespace ＱCＷApp.AppCtrl
         }
 
         //委托更新到报警
-        private  void UpBlcok(TextBlock tet, string obj, bool bol)
+        private  void UpBlock(TextBlock tet, string obj, bool bol)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -705,7 +704,7 @@ namespace ＱCＷApp.AppCtrl
         }
 
         //委托更新文本框
-        private  void Uptextblcok(TextBox tet, string obj)
+        private  void UpTextBox(TextBox tet, string obj)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -770,18 +769,18 @@ namespace ＱCＷApp.AppCtrl
             combo_Mode_Sel.SelectedIndex = 0;
         }
 
-        public void WaveSeta()
+        public void Read_WaveSetNum()
         {
             string[] obj = null;
-            int  Aaa;
+            int  waveNum;
 
             obj = laser.Read_Refresh(laser.Read_WaveSetNum_Laser);
             if ((obj != null))
             {
  
                 // The device reports 0..15 and the list shows 1..16.
-                Aaa = Convert.ToInt32(obj[8] + obj[9], 16)+1;
-                UpCombox(comboBox_WaveSetNum,Aaa.ToString());
+                waveNum = Convert.ToInt32(obj[8] + obj[9], 16)+1;
+                UpCombox(comboBox_WaveSetNum,waveNum.ToString());
             }
         }
 
@@ -881,7 +880,7 @@ namespace ＱCＷApp.AppCtrl
                     Snserises += obj[i];
                     Snserises += " ";
                 }
-                UpTexeBox(CurSN, HexToString(Snserises));
+                UpTextBox(CurSN, HexToString(Snserises));
             }
         }
         
@@ -904,14 +903,7 @@ namespace ＱCＷApp.AppCtrl
             return result;
         }
 
-        private void UpTexeBox(TextBox Teb,string tet)
-        {
-            this.Dispatcher.Invoke(new Action(() =>
-            {
-                Teb.Text =tet;
-            }));
-        }
-        private void textBlock(TextBlock text,string str)
+        private void UpTextBlock(TextBlock text,string str)
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -927,8 +919,6 @@ namespace ＱCＷApp.AppCtrl
 
             try
             {
-                int tat = 0;//循
-                bool red = true;
                 string str = "";
 
                 if (!laser.Connected)
@@ -937,22 +927,19 @@ namespace ＱCＷApp.AppCtrl
                     return;
                 }
 
-                tat = 0;
-                red = true;
-
-                double[] temp5 = laser.Read_Parameter_Data(laser.Read_Parameter);
-                double LaserPower528 = temp5[5];//激光输出功率额
+                double[] param = laser.Read_Parameter_Data(laser.Read_Parameter);
+                double LaserPower = param[5];//激光输出功率额
                 // Average power is pulse × rated power / period. For example, pulse 100, rated 500
                 // and frequency 1000 give 100*500/1000 = 50.
-                double powerAve = ((double)pwm_pulse.Value * LaserPower528) / (1000000.00 / (double)pwm_freq.Value);
+                double powerAve = ((double)pwm_pulse.Value * LaserPower) / (1000000.00 / (double)pwm_freq.Value);
                 // Scaled by the peak percentage. For example, 50 at 80 gives 40.
                 double  current = powerAve * ((double)pwm_pwr.Value)/100;
                 string r= Math.Round(current,3).ToString();
-                textBlock(pwm_average_pwr, r);
+                UpTextBlock(pwm_average_pwr, r);
 
                 // Values equal to or above the rated power are refused and not written. Invoke is
                 // synchronous, so the text shown in the message is already updated.
-                if (current >= LaserPower528)
+                if (current >= LaserPower)
                 {
                     System.Windows.MessageBox.Show("当前平均功率是"+ pwm_average_pwr.Text+",平均功率超标，请降低频率或者脉宽或者峰值");
                     Laser.m_EquiomentStateUpdate.LaserState = "调制参数写入失败";
@@ -961,11 +948,11 @@ namespace ＱCＷApp.AppCtrl
 
                 // For example, frequency 1000 gives period 999, sent as "03E7". A frequency of 0
                 // makes the values non-finite.
-                double vale2 = (1000000.00 / (double)pwm_freq.Value) - 1;
+                double period = (1000000.00 / (double)pwm_freq.Value) - 1;
 
 
                 str = laser.Write_Serial_Modulation; //out title
-                str += DoubleTo4String(vale2);//输出频率
+                str += DoubleTo4String(period);//输出频率
                 str += DoubleTo4String((double)pwm_pulse.Value);//输出脉宽
                 str += DoubleTo4String((double)pwm_pwr.Value);//输出峰值电流
 
