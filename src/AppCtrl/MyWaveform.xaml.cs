@@ -14,8 +14,8 @@ namespace ＱCＷApp.AppCtrl
         public MyWaveform()
         {
             InitializeComponent();          
-            Work1Combox();
-            ps_int();//频率脉冲图初始化
+            Fill_WaveNum();
+            Init_Waveform_Chart();//频率脉冲图初始化
 
         }
        
@@ -83,58 +83,37 @@ namespace ＱCＷApp.AppCtrl
             {
                 // The read address is the preset's block start: (preset number - 1) * 21 + 0x42,
                 // sent as four hex digits. Preset 3 gives 2 * 21 + 66 = 108, sent as "006C".
-                string temp = laser.Read_Waveform + DoubleTo4String((UpDeta() - 1) * MCU_WAVE_LEN + WAVE_BASE_ADDR);
+                string temp = laser.Read_Waveform + DoubleTo4String((Read_WaveNum() - 1) * MCU_WAVE_LEN + WAVE_BASE_ADDR);
 
-                string[] aa = laser.Read_Waveform_Method(temp);//读取波形
+                string[] wave = laser.Read_Waveform_Method(temp);//读取波形
 
-                if (aa != null)
+                if (wave != null)
                 {
                     // From token 8 on, the reply is read in pairs: two tokens are joined into one
                     // hex word. The first word is the rate in tenths, then ten pairs of time (in
                     // tenths) and power. Tokens "03" and "E8" give 0x03E8 = 1000, which is a rate
                     // of 100.0.
-                    string I1 = aa[8] + aa[9];
-                    Settingfreq = Convert.ToInt32(I1, 16) / 10.0;
-                    string I2 = aa[10] + aa[11];
-                    SettingPulse_1 = Convert.ToInt32(I2, 16) / 10.0;
-                    string I3 = aa[12] + aa[13];
-                    SettingPower_1 = Convert.ToInt32(I3, 16);
-                    string I5 = aa[14] + aa[15];
-                    SettingPulse_2 = Convert.ToInt32(I5, 16) / 10.0;
-                    string I6 = aa[16] + aa[17];
-                    SettingPower_2 = Convert.ToInt32(I6, 16);
-                    string I7 = aa[18] + aa[19];
-                    SettingPulse_3 = Convert.ToInt32(I7, 16) / 10.0;
-                    string I8 = aa[20] + aa[21];
-                    SettingPower_3 = Convert.ToInt32(I8, 16);
-                    string I9 = aa[22] + aa[23];
-                    SettingPulse_4 = Convert.ToInt32(I9, 16) / 10.0;
-                    string I10 = aa[24] + aa[25];
-                    SettingPower_4 = Convert.ToInt32(I10, 16);
-                    string I11 = aa[26] + aa[27];
-                    SettingPulse_5 = Convert.ToInt32(I11, 16) / 10.0;
-                    string I12 = aa[28] + aa[29];
-                    SettingPower_5 = Convert.ToInt32(I12, 16);
-                    string I13 = aa[30] + aa[31];
-                    SettingPulse_6 = Convert.ToInt32(I13, 16) / 10.0;
-                    string I14 = aa[32] + aa[33];
-                    SettingPower_6 = Convert.ToInt32(I14, 16);
-                    string I15 = aa[34] + aa[35];
-                    SettingPulse_7 = Convert.ToInt32(I15, 16) / 10.0;
-                    string I16 = aa[36] + aa[37];
-                    SettingPower_7 = Convert.ToInt32(I16, 16);
-                    string I17 = aa[38] + aa[39];
-                    SettingPulse_8 = Convert.ToInt32(I17, 16) / 10.0;
-                    string I18 = aa[40] + aa[41];
-                    SettingPower_8 = Convert.ToInt32(I18, 16);
-                    string I19 = aa[42] + aa[43];
-                    SettingPulse_9 = Convert.ToInt32(I19, 16) / 10.0;
-                    string I20 = aa[44] + aa[45];
-                    SettingPower_9 = Convert.ToInt32(I20, 16);
-                    string I21 = aa[46] + aa[47];
-                    SettingPulse_10 = Convert.ToInt32(I21, 16) / 10.0;
-                    string I22 = aa[48] + aa[49];
-                    SettingPower_10 = Convert.ToInt32(I22, 16);
+                    Settingfreq = Convert.ToInt32(wave[8] + wave[9], 16) / 10.0;
+                    SettingPulse_1 = Convert.ToInt32(wave[10] + wave[11], 16) / 10.0;
+                    SettingPower_1 = Convert.ToInt32(wave[12] + wave[13], 16);
+                    SettingPulse_2 = Convert.ToInt32(wave[14] + wave[15], 16) / 10.0;
+                    SettingPower_2 = Convert.ToInt32(wave[16] + wave[17], 16);
+                    SettingPulse_3 = Convert.ToInt32(wave[18] + wave[19], 16) / 10.0;
+                    SettingPower_3 = Convert.ToInt32(wave[20] + wave[21], 16);
+                    SettingPulse_4 = Convert.ToInt32(wave[22] + wave[23], 16) / 10.0;
+                    SettingPower_4 = Convert.ToInt32(wave[24] + wave[25], 16);
+                    SettingPulse_5 = Convert.ToInt32(wave[26] + wave[27], 16) / 10.0;
+                    SettingPower_5 = Convert.ToInt32(wave[28] + wave[29], 16);
+                    SettingPulse_6 = Convert.ToInt32(wave[30] + wave[31], 16) / 10.0;
+                    SettingPower_6 = Convert.ToInt32(wave[32] + wave[33], 16);
+                    SettingPulse_7 = Convert.ToInt32(wave[34] + wave[35], 16) / 10.0;
+                    SettingPower_7 = Convert.ToInt32(wave[36] + wave[37], 16);
+                    SettingPulse_8 = Convert.ToInt32(wave[38] + wave[39], 16) / 10.0;
+                    SettingPower_8 = Convert.ToInt32(wave[40] + wave[41], 16);
+                    SettingPulse_9 = Convert.ToInt32(wave[42] + wave[43], 16) / 10.0;
+                    SettingPower_9 = Convert.ToInt32(wave[44] + wave[45], 16);
+                    SettingPulse_10 = Convert.ToInt32(wave[46] + wave[47], 16) / 10.0;
+                    SettingPower_10 = Convert.ToInt32(wave[48] + wave[49], 16);
                     
                     // The limits must be loaded before detection, because the energy, duty and
                     // rate checks all use them.
@@ -193,8 +172,8 @@ namespace ＱCＷApp.AppCtrl
             UpDeta(myNumer_Power_ten, SettingPower_10);
             UpDeta(myNumer_Frequency, Settingfreq);
             // Detection checks the controls, so it runs once they hold the preset just read.
-            Waveform_detaction();//波形探测
-            ps();//频率脉冲图
+            Waveform_detection();//波形探测
+            Show_Waveform_Chart();//频率脉冲图
 
         }
 
@@ -224,12 +203,12 @@ namespace ＱCＷApp.AppCtrl
                     // A shape that fails detection, or whose limits could not be read, is never
                     // written. Detection shows its own message box for the reason before the
                     // status is set here.
-                    if (objAC != null && Waveform_detaction())//波形探测
+                    if (objAC != null && Waveform_detection())//波形探测
                     {
-                        string All = Withe(laser.Write_Waveform);//拼接
+                        string All = Join_Waveform(laser.Write_Waveform);//拼接
                         if (laser.Write_Command(All))
                         {
-                            ps();//频率脉冲图
+                            Show_Waveform_Chart();//频率脉冲图
                             Laser_Class.Laser.m_EquiomentStateUpdate.LaserState = "波形下载成功";
                         }
                         else
@@ -305,17 +284,17 @@ namespace ＱCＷApp.AppCtrl
         /// 跨线程更新控件内容
         /// </summary>
         /// <returns></returns>
-        private int UpDeta() 
+        private int Read_WaveNum() 
         {
-            int Comboxs = 0;
+            int waveNum = 0;
             this.Dispatcher.Invoke(
                         new Action(delegate
                         {
                             // The preset number is parsed from the combo box text. An empty or
                             // non-numeric text throws here, and the caller's catch ends the read.
-                            Comboxs = int.Parse(WaveNum.Text);
+                            waveNum = int.Parse(WaveNum.Text);
                         }));
-            return Comboxs;
+            return waveNum;
         }
 
         /// <summary>
@@ -342,20 +321,18 @@ namespace ＱCＷApp.AppCtrl
         {
             // The cast to long truncates toward zero, for example 12.99 gives 12, which is "000C".
             // PadLeft only pads, so a value above 0xFFFF comes out longer than four digits.
-            string vlaue1 = string.Format("{0:X}", (long)value);
-            vlaue1 = vlaue1.PadLeft(4, '0');
-            return vlaue1;
+            string str = string.Format("{0:X}", (long)value);
+            str = str.PadLeft(4, '0');
+            return str;
         }
         /// <summary>
         /// 波形探测
         /// </summary>
         /// <returns></returns>
-        private bool Waveform_detaction()
+        private bool Waveform_detection()
         {
             try
             {
-                int SP1,SP2,SP3,SP4,SP5,SP6,SP7,SP8,SP9,SP10;
-                double SP1_1, SP2_1, SP3_1, SP4_1, SP5_1, SP6_1, SP7_1, SP8_1, SP9_1, SP10_1;
                 // A time point of zero marks an unused point, so its power is cleared in the
                 // control as well.
                 if (myNumer_Pulse_one.Value == 0) myNumer_Power_one.Value = 0;//无脉宽则功率为零
@@ -371,36 +348,16 @@ namespace ＱCＷApp.AppCtrl
 
                 // Each time is truncated to one decimal to match the tenths used on the wire. For
                 // example, 3.47 becomes 34, which is 3.4.
-                SP1 = (int)(SettingPulse_1 * 10);//波形数据取整
-                SP1_1 = SP1 / 10.0;
-                SettingPulse_1 = SP1_1;
-                SP2 = (int)(SettingPulse_2 * 10);
-                SP2_1 = SP2 / 10.0;
-                SettingPulse_2 = SP2_1;
-                SP3 = (int)(SettingPulse_3 * 10);
-                SP3_1 = SP3 / 10.0;
-                SettingPulse_3 = SP3_1;
-                SP4 = (int)(SettingPulse_4 * 10);
-                SP4_1 = SP4 / 10.0;
-                SettingPulse_4 = SP4_1;
-                SP5 = (int)(SettingPulse_5 * 10);
-                SP5_1 = SP5 / 10.0;
-                SettingPulse_5 = SP5_1;
-                SP6 = (int)(SettingPulse_6 * 10);
-                SP6_1 = SP6 / 10.0;
-                SettingPulse_6 = SP6_1;
-                SP7 = (int)(SettingPulse_7 * 10);
-                SP7_1 = SP7 / 10.0;
-                SettingPulse_7 = SP7_1;
-                SP8 = (int)(SettingPulse_8 * 10);
-                SP8_1 = SP8 / 10.0;
-                SettingPulse_8 = SP8_1;
-                SP9 = (int)(SettingPulse_9 * 10);
-                SP9_1 = SP9 / 10.0;
-                SettingPulse_9 = SP9_1;
-                SP10 = (int)(SettingPulse_10 * 10);
-                SP10_1 = SP10 / 10.0;
-                SettingPulse_10 = SP10_1;
+                SettingPulse_1 = (int)(SettingPulse_1 * 10) / 10.0;//波形数据取整
+                SettingPulse_2 = (int)(SettingPulse_2 * 10) / 10.0;
+                SettingPulse_3 = (int)(SettingPulse_3 * 10) / 10.0;
+                SettingPulse_4 = (int)(SettingPulse_4 * 10) / 10.0;
+                SettingPulse_5 = (int)(SettingPulse_5 * 10) / 10.0;
+                SettingPulse_6 = (int)(SettingPulse_6 * 10) / 10.0;
+                SettingPulse_7 = (int)(SettingPulse_7 * 10) / 10.0;
+                SettingPulse_8 = (int)(SettingPulse_8 * 10) / 10.0;
+                SettingPulse_9 = (int)(SettingPulse_9 * 10) / 10.0;
+                SettingPulse_10 = (int)(SettingPulse_10 * 10) / 10.0;
 
 
                 // Each time point after the first must come after the one before it, unless it is
@@ -450,9 +407,6 @@ namespace ＱCＷApp.AppCtrl
                     MessageBox.Show("ERROR:第10点时间要大于第9点");
                     return false;
                 }
-                double fz_value; ;//数据空比来源
-
-                fz_value = Settingfreq;//频率
                 double value_max;
                 // The first zero time ends the shape, so the last nonzero point before it is the
                 // pulse length. If point 1 is also zero, the length is 0 and the duty is shown as
@@ -481,15 +435,15 @@ namespace ＱCＷApp.AppCtrl
                 // Duty in percent = length / 1000 * rate * 100. A length of 5.0 at a rate of 100
                 // gives 50%, which still passes. Any value above 50 stops here before the energy
                 // is worked out.
-                PWM_VAL = value_max / 1000.0 * fz_value*100.0;
+                PWM_VAL = value_max / 1000.0 * Settingfreq*100.0;
                 if (PWM_VAL > 50.0)//高于50%
                 {
                     MessageBox.Show("ERROR:占空比已大于50%");
                     return false;
                 }
-                UpText(Curfrequency, String.Format("{0:N1}", Settingfreq).ToString() + "(hz)");
+                UpText(Curfrequency, String.Format("{0:N1}", Settingfreq) + "(hz)");
                 if (value_max != 0)
-                    UpText(CurPwm, String.Format("{0:N1}", PWM_VAL).ToString() + " %");
+                    UpText(CurPwm, String.Format("{0:N1}", PWM_VAL) + " %");
                 else if (value_max == 0)
                 {
                     UpText(CurPwm, "0%");
@@ -595,11 +549,11 @@ namespace ＱCＷApp.AppCtrl
                 else if (num10 == 0)
                     wave_energy10 = 0;
                 wave_energy= wave_energy1 + wave_energy2 + wave_energy3 + wave_energy4 + wave_energy5 + wave_energy6 + wave_energy7 + wave_energy8 + wave_energy9 + wave_energy10;
-                UpText(CurEnergy, String.Format("{0:N2}", wave_energy).ToString() + " 焦");
+                UpText(CurEnergy, String.Format("{0:N2}", wave_energy) + " 焦");
                 // Average power = pulse energy * rate. An energy of 0.875 at a rate of 100 gives
                 // 87.5.
                 Cal_Average_Power = wave_energy * Settingfreq;
-                UpText(CurPower, String.Format("{0:N1}", Cal_Average_Power).ToString() + " 瓦");
+                UpText(CurPower, String.Format("{0:N1}", Cal_Average_Power) + " 瓦");
                 // The highest rate is the one at which the average power reaches its limit. With a
                 // limit of 300 and an energy of 0.875, it rounds to 343. A zero energy falls back
                 // to 5000.
@@ -651,7 +605,7 @@ namespace ＱCＷApp.AppCtrl
         /// 脉冲数据拼接
         /// </summary>
         /// <param name="str"></param>
-        public string Withe(string str)
+        public string Join_Waveform(string str)
         {
             // On any failure the result is null. This includes a control with no value, where
             // .Value.Value throws.
@@ -728,7 +682,7 @@ namespace ＱCＷApp.AppCtrl
         /// <summary>
         /// 波形序号排序
         /// </summary>
-        private void Work1Combox()
+        private void Fill_WaveNum()
         {
             WaveNum.Items.Clear();
             // The presets are numbered 1 to 16, so index 0 selects preset 1.
@@ -746,7 +700,7 @@ namespace ＱCＷApp.AppCtrl
         /// 波形频率脉冲图
         /// </summary>
         /// <returns></returns>
-        public bool ps()
+        public bool Show_Waveform_Chart()
         {
             this.Dispatcher.Invoke(new Action(delegate
             {
@@ -769,7 +723,7 @@ namespace ＱCＷApp.AppCtrl
             // The return value is always false and carries no result.
             return false;
         }
-        public bool ps_int()
+        public bool Init_Waveform_Chart()
         {
             // This is a fixed sample shape that is shown until a preset has been read.
             Series1.ItemsSource= new KeyValuePair<double, double>[] {
